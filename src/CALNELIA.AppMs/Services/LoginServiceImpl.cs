@@ -1,18 +1,11 @@
 using Furion;
-using Furion.DependencyInjection;
 using Furion.FriendlyException;
-using CALNELIA.AppCore.Common;
-using Furion.JsonSerialization;
-using Furion.LinqBuilder;
-using Furion.UnifyResult;
 using CALNELIA.AppMs.Bos;
 using CALNELIA.AppMs.Entity;
 using CALNELIA.AppMs.Enums;
-using CALNELIA.AppMs.Models.Login;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Caching.Distributed;
 using Mapster;
-using CALNELIA.AppCore.Extensions;
 using SqlSugar;
 using System.Net.Mime;
 

@@ -1,0 +1,7 @@
+namespace CALNELIA.AppCore.Logging;
+
+public interface ISystemLogProvider
+{
+    void WriteRequestLog(MKLoggingData logData);
+    void WriteErrorLog(MKLoggingData logData, Exception ex);
+}

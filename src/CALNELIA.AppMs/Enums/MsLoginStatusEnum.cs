@@ -1,0 +1,8 @@
+namespace CALNELIA.AppMs.Enums;
+
+public enum MsLoginStatusEnum
+{
+    SUCCESS,
+    FAIL,
+    LOCK
+}

@@ -1,0 +1,6 @@
+namespace CALNELIA.AppMs.Services;
+
+public interface IIpAccessControlService
+{
+    bool VerifyAccess(string ip);
+}
