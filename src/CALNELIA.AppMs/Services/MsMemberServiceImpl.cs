@@ -75,6 +75,7 @@ public class MsMemberServiceImpl : SimpleClient<MsMember>, IMsMemberService
     
     public AuthUserBO GetMsAppAuthUserByAccount(MemberBO baseMemberInfo)
     {
+        if (baseMemberInfo == null) return null;
         var msAppAuthUser =
             baseMemberInfo.Adapt<AuthUserBO>();
         msAppAuthUser.RoleNames = GetMemberRoles(baseMemberInfo.Id, baseMemberInfo.IsSuper == 1).Select(role=>role.Name).ToList();

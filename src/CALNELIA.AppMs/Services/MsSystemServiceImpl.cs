@@ -54,7 +54,7 @@ namespace CALNELIA.AppMs.Services
                         cfgValue = valueData.Value;
                         var options = new DistributedCacheEntryOptions()
                             .SetSlidingExpiration(TimeSpan.FromSeconds(MsCfgCacheExpiresIn));
-                        await DistributedCache.SetAsync(key,Encoding.UTF8.GetBytes(valueData.Value), options);
+                        await DistributedCache.SetAsync("MS:SYS:"+key,Encoding.UTF8.GetBytes(valueData.Value), options);
                     }
                 }
                 else
@@ -65,6 +65,10 @@ namespace CALNELIA.AppMs.Services
                         Value = ""
                     }).ExecuteReturnSnowflakeId();
                 }
+            }
+            else
+            {
+                cfgValue = Encoding.UTF8.GetString(cfgValueByte);
             }
             return cfgValue;
         }
