@@ -35,12 +35,14 @@ public class QueryableProvider<T>
     public QueryableProvider<T, T2> InnerJoin<T2>(Expression<Func<T, T2, bool>> joinExpression)
     {
         var on = joinExpression.Compile();
-        return new(Db, Rows.SelectMany(a => Db.Rows<T2>().Where(b => on(a, b)).Select(b => (a, b))));
+        var joined = Db.Rows<T2>();
+        return new(Db, Rows.SelectMany(a => joined.Where(b => on(a, b)).Select(b => (a, b))));
     }
 
     public QueryableProvider<T, T2> LeftJoin<T2>(Expression<Func<T, T2, bool>> joinExpression)
     {
         var on = joinExpression.Compile();
-        return new(Db, Rows.SelectMany(a => Db.Rows<T2>().Where(b => on(a, b)).DefaultIfEmpty().Select(b => (a, b))));
+        var joined = Db.Rows<T2>();
+        return new(Db, Rows.SelectMany(a => joined.Where(b => on(a, b)).DefaultIfEmpty().Select(b => (a, b))));
     }
 }

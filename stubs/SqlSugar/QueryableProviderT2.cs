@@ -35,6 +35,7 @@ public class QueryableProvider<T, T2>
     public QueryableProvider<T, T2, T3> InnerJoin<T3>(Expression<Func<T, T2, T3, bool>> joinExpression)
     {
         var on = joinExpression.Compile();
-        return new(Db, Rows.SelectMany(a => Db.Rows<T3>().Where(b => on(a.Item1, a.Item2, b)).Select(b => (a.Item1, a.Item2, b))));
+        var joined = Db.Rows<T3>();
+        return new(Db, Rows.SelectMany(a => joined.Where(b => on(a.Item1, a.Item2, b)).Select(b => (a.Item1, a.Item2, b))));
     }
 }
