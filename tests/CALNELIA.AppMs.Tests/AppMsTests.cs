@@ -46,7 +46,7 @@ public class AppMsTests
     [Fact]
     public void PasswordLoginReturnsMemberWithRoleNames()
     {
-        var id = Add(new MsMember() { Account = "alice", Email = "alice@example.com", Password = "pw" });
+        var id = Member("alice", "alice@example.com");
         Add(new MsMemberRole() { MemberId = id, RoleId = Add(new MsRole() { Name = "editor" }) });
         Add(new MsRole() { Name = "unassigned" });
         var login = Get<ILoginService>();
