@@ -63,13 +63,16 @@ public class AppMsTests
         Assert.Equal(5, Stored(id).ErrorCount);
         Assert.StartsWith("登录异常,该账号已锁定", Refusal(() => login.Login("bob", "wrong")));
         Assert.StartsWith("登录异常,该账号已锁定", Refusal(() => login.Login("bob", "pw")));
+        Db.Updateable<MsMember>().SetColumns(member => member.UnlockDatetime == DateTime.Now.AddMinutes(-60)).Where(member => member.Id == id).ExecuteCommand();
+        Assert.StartsWith("登录异常,该账号已锁定", Refusal(() => login.Login("bob", "wrong")));
+        Assert.StartsWith("登录异常,该账号已锁定", Refusal(() => login.Login("bob", "pw")));
         Db.Updateable<MsMember>().SetColumns(member => member.UnlockDatetime == DateTime.Now.AddMinutes(-1)).Where(member => member.Id == id).ExecuteCommand();
         Assert.Equal(id, login.Login("bob", "pw").Id);
         Assert.Equal((0, 0), (Stored(id).IsLock, Stored(id).ErrorCount));
         Assert.Equal("登陆失败！", Refusal(() => login.Login("nobody", "pw")));
         Assert.Equal("登陆失败！", Refusal(() => login.Login("bob", "")));
         var statuses = Db.Queryable<MsLoginLog>().Where(log => log.Name == "bob").Select(log => log.Status).ToList();
-        Assert.Equal([.. Enumerable.Repeat(MsLoginStatusEnum.FAIL, 5), MsLoginStatusEnum.LOCK, MsLoginStatusEnum.LOCK, MsLoginStatusEnum.SUCCESS], statuses);
+        Assert.Equal([.. Enumerable.Repeat(MsLoginStatusEnum.FAIL, 5), .. Enumerable.Repeat(MsLoginStatusEnum.LOCK, 4), MsLoginStatusEnum.SUCCESS], statuses);
     }
 
     [Fact]

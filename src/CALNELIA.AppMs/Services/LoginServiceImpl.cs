@@ -79,7 +79,7 @@ namespace CALNELIA.AppMs.Services
             {
                 if (msAppOptions.UseLoginErrerLock && authUser.ErrorCount + 1 > msAppOptions.AllowLoginMaxErrCount)
                 {
-                    unlockDatetime = DateTime.Parse(unlockDatetime.AddMinutes(msAppOptions.LoginErrerLockDuration).ToString("yyyy-MM-dd HH:mm:ss"));
+                    unlockDatetime = DateTime.Parse(DateTime.Now.AddMinutes(msAppOptions.LoginErrerLockDuration).ToString("yyyy-MM-dd HH:mm:ss"));
 
                     Update(t => new MsMember()
                     {
