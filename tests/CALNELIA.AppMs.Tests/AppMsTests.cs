@@ -107,6 +107,7 @@ public class AppMsTests
         Assert.Contains(routeId.ToString(), super.Routes.Select(route => route.Id));
         Assert.DoesNotContain(hiddenRouteId.ToString(), super.Routes.Select(route => route.Id));
         Assert.Contains("dave-role", super.Roles.Select(role => role.Name));
+        Assert.Null(Get<IMsMemberService>().GetLoginMemberInfo("nobody"));
     }
 
     [Fact]
@@ -115,6 +116,7 @@ public class AppMsTests
         var members = Get<IMsMemberService>();
         Member("frank");
         Assert.Equal("重置失败,当前账号未绑定邮箱!", (await Assert.ThrowsAsync<Exception>(() => members.ResetPassword("frank"))).Message);
+        Assert.Equal("重置失败,请联系管理员!", (await Assert.ThrowsAsync<Exception>(() => members.ResetPassword("nobody"))).Message);
         using var smtp = Process.Start("/usr/bin/python3", "-m aiosmtpd -n -l 127.0.0.1:2525");
         try
         {

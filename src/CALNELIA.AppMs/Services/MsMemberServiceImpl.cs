@@ -90,6 +90,7 @@ public class MsMemberServiceImpl : SimpleClient<MsMember>, IMsMemberService
 
     public LoginMemberDTO GetLoginMemberInfo(MemberBO baseMemberInfo)
     {
+        if (baseMemberInfo == null) return null;
         List<RouteDTO>? routes = null;
         var roles = GetMemberRoles(baseMemberInfo.Id, baseMemberInfo.IsSuper == 1).Select(item => new RoleDTO()
         {
@@ -177,6 +178,7 @@ public class MsMemberServiceImpl : SimpleClient<MsMember>, IMsMemberService
 
     public async Task<string> ResetPassword(MemberBO admin)
     {
+        if (admin == null) throw Oops.Bah("重置失败,请联系管理员!");
         if (string.IsNullOrEmpty(admin.Email))
         {
             throw Oops.Bah("重置失败,当前账号未绑定邮箱!");
