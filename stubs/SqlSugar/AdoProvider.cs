@@ -1,32 +1,28 @@
-// Stand-in for SqlSugar's AdoProvider: a transaction keeps a copy of every row, and a rollback puts it back.
-using System.Reflection;
-
+// Stand-in for SqlSugar's AdoProvider: a transaction belongs to the async flow that begins it, and a rollback undoes the updates made in it.
 namespace SqlSugar;
 
 public class AdoProvider
 {
-    private static readonly MethodInfo CloneMethod = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
-    private readonly SqlSugarClient Db;
-    private Dictionary<Type, List<object>> Saved;
-
-    internal AdoProvider(SqlSugarClient db) => Db = db;
+    private readonly AsyncLocal<List<Action>> Undo = new();
 
     public Task BeginTranAsync()
     {
-        Saved = Db.Tables.ToDictionary(table => table.Key, table => table.Value.Select(row => CloneMethod.Invoke(row, null)).ToList());
+        Undo.Value = new();
         return Task.CompletedTask;
     }
 
     public Task CommitTranAsync()
     {
-        Saved = null;
+        Undo.Value = null;
         return Task.CompletedTask;
     }
 
     public Task RollbackTranAsync()
     {
-        Db.Tables = Saved;
-        Saved = null;
+        for (var i = Undo.Value.Count - 1; i >= 0; i--) Undo.Value[i]();
+        Undo.Value = null;
         return Task.CompletedTask;
     }
+
+    internal void Record(Action undo) => Undo.Value?.Add(undo);
 }

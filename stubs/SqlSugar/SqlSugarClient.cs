@@ -3,9 +3,9 @@ namespace SqlSugar;
 
 public class SqlSugarClient : ISqlSugarClient
 {
-    internal Dictionary<Type, List<object>> Tables = new();
+    private readonly Dictionary<Type, List<object>> Tables = new();
 
-    public SqlSugarClient() => Ado = new AdoProvider(this);
+    public SqlSugarClient() => Ado = new AdoProvider();
 
     public AdoProvider Ado { get; }
 
@@ -18,7 +18,10 @@ public class SqlSugarClient : ISqlSugarClient
         }
     }
 
-    internal IEnumerable<T> Rows<T>() => Table<T>().Cast<T>().ToList();
+    internal IEnumerable<T> Rows<T>()
+    {
+        lock (this) return Table<T>().Cast<T>().ToList();
+    }
 
     public QueryableProvider<T> Queryable<T>() => new(this, Rows<T>());
 

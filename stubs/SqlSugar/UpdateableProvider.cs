@@ -41,7 +41,12 @@ public class UpdateableProvider<T>
         foreach (var row in rows)
         {
             var values = Columns.Select(column => column.Value(row)).ToList();
-            for (var i = 0; i < values.Count; i++) Columns[i].Column.SetValue(row, values[i]);
+            for (var i = 0; i < values.Count; i++)
+            {
+                var (column, old) = (Columns[i].Column, Columns[i].Column.GetValue(row));
+                Db.Ado.Record(() => column.SetValue(row, old));
+                column.SetValue(row, values[i]);
+            }
         }
         return rows.Count;
     }
