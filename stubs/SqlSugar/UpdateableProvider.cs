@@ -43,7 +43,8 @@ public class UpdateableProvider<T>
             var values = Columns.Select(column => column.Value(row)).ToList();
             for (var i = 0; i < values.Count; i++)
             {
-                var (column, old) = (Columns[i].Column, Columns[i].Column.GetValue(row));
+                var column = Columns[i].Column;
+                var old = column.GetValue(row);
                 Db.Ado.Record(() => column.SetValue(row, old));
                 column.SetValue(row, values[i]);
             }
