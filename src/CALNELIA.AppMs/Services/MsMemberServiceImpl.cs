@@ -197,7 +197,7 @@ public class MsMemberServiceImpl : SimpleClient<MsMember>, IMsMemberService
                 await  Context.Ado.CommitTranAsync();
                 return password;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                await  Context.Ado.RollbackTranAsync();
                throw Oops.Bah("重置失败,请确认绑定邮箱是否正确,联系管理员重置邮箱!");

@@ -93,7 +93,7 @@ namespace CALNELIA.AppMs.Services
                 {
                     return JsonConvert.DeserializeObject<TValue>(value);
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
                     return null;
                 }
