@@ -45,7 +45,7 @@ public class MsMemberServiceImpl : SimpleClient<MsMember>, IMsMemberService
             },
             Content = $"<div>[{AppInfo.Name}]帮您生成的新密码为:<b>{password}</b></div>",
             Email = emailAddress
-        }); ;
+        });
          if (!result.IsSuccess())
          {
              throw Oops.Bah(result.Msg);
@@ -64,12 +64,11 @@ public class MsMemberServiceImpl : SimpleClient<MsMember>, IMsMemberService
     
     public MemberBO GetBaseMemberInfo(string account)
     {
-        var memberInfo = this.AsQueryable()
+        return this.AsQueryable()
             .Where(a=>a.Account == account || a.Email == account || a.Phone == account)
             .Where(a => a.Valid == 1 && a.IsDelete == 0)
             .Select<MemberBO>()
             .First();
-        return memberInfo;
     }
      
     
