@@ -76,12 +76,12 @@ namespace CALNELIA.AppMs.Services
         public async Task<int > GetMsAppIntConfigByKey(string key, bool refresh = false)
         {
             var value = await GetMsAppStringConfigByKey(key, refresh);
-            int? intValue = 0;
+            var intValue = 0;
             if (int.TryParse(value, out var tValue))
             {
                 intValue = tValue;
             }
-            return intValue.Value;
+            return intValue;
         }
 
         public async Task<TValue> GetMsAppConfigByKey<TValue>(string key, bool refresh) where TValue:class
