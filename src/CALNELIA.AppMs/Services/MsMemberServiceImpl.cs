@@ -141,10 +141,10 @@ public class MsMemberServiceImpl : SimpleClient<MsMember>, IMsMemberService
         for (var i = 0; i < menus.Count(); i++)
         {
             var menu = menus[i];
-            var ms = dbMenus.Where(a => a.Id == menu.Pid).ToList();
-            if (ms.Any() && !menus.Contains(ms[0]))
+            var parentMenus = dbMenus.Where(a => a.Id == menu.Pid).ToList();
+            if (parentMenus.Any() && !menus.Contains(parentMenus[0]))
             {
-                menus.Add(ms[0]);
+                menus.Add(parentMenus[0]);
             }
         }
         // 查询权限点
