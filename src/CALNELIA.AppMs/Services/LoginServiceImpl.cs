@@ -17,10 +17,10 @@ namespace CALNELIA.AppMs.Services
         protected readonly ILoginLogService LoginLogService;
         protected readonly IDistributedCache DistributedCache;
 
-        public LoginServiceImpl(ISqlSugarClient db, IMsMemberService sysMemberService, ILoginLogService loginLogService, IDistributedCache distributedCache)
+        public LoginServiceImpl(ISqlSugarClient db, IMsMemberService memberService, ILoginLogService loginLogService, IDistributedCache distributedCache)
         {
             base.Context = db;
-            MemberService = sysMemberService;
+            MemberService = memberService;
             DistributedCache = distributedCache;
             LoginLogService = loginLogService;
         }
